@@ -47,6 +47,8 @@ namespace ElveVo.Controls.Dotnetfx20.Tests
             Assert.Equal(new[] { "ResetBulletSize", "GotoElveVo" }, MethodItems());
             list.ListEntries = new[] { "one" };
             Assert.Equal(new[] { "ClearList", "ResetBulletSize", "GotoElveVo" }, MethodItems());
+            list.ListEntries = new string[0];
+            Assert.Equal(new[] { "ResetBulletSize", "GotoElveVo" }, MethodItems());
         }
 
         [Fact]
