@@ -69,12 +69,11 @@ namespace BulletListDemo
 
             foreach (DesignerActionList actions in designer.ActionLists)
             {
-                DesignerActionList list = actions;
                 PropertyGrid grid = new PropertyGrid();
                 grid.Size = new Size(360, 300);
-                grid.SelectedObject = list;
+                grid.SelectedObject = actions;
 
-                foreach (DesignerActionItem item in list.GetSortedActionItems())
+                foreach (DesignerActionItem item in actions.GetSortedActionItems())
                 {
                     if (item is DesignerActionTextItem)
                     {
@@ -91,7 +90,7 @@ namespace BulletListDemo
                         button.AutoSize = true;
                         button.Click += delegate
                         {
-                            list.GetType().GetMethod(memberName).Invoke(list, null);
+                            actions.GetType().GetMethod(memberName).Invoke(actions, null);
                             grid.Refresh();
                         };
                         panel.Controls.Add(button);
