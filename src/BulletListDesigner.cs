@@ -141,7 +141,7 @@ namespace ElveVo.Controls.Dotnetfx20
                 if (result == DialogResult.Yes)
                 {
                     // An empty array displays as "(none)", the same as null.
-                    bulletList.ListEntries = new string[] { };
+                    SetProperty("ListEntries", new string[] { });
                     RefreshSmartTagPanel();
                 }
             }

@@ -82,6 +82,9 @@ namespace ElveVo.Controls.Dotnetfx20.Tests
         public void ClearListAsksFirst(DialogResult answer, int entriesLeft)
         {
             list.ListEntries = new[] { "one", "two" };
+            // The designer learns of the change, so it is saved and can be undone.
+            bool changed = false;
+            ((IComponentChangeService) host).ComponentChanged += (sender, e) => changed |= e.Member.Name == "ListEntries";
 
             // Ticks inside the message box's modal loop and answers it.
             Timer timer = new Timer();
@@ -100,6 +103,7 @@ namespace ElveVo.Controls.Dotnetfx20.Tests
             timer.Dispose();
 
             Assert.Equal(entriesLeft, list.ListEntries.Length);
+            Assert.Equal(entriesLeft == 0, changed);
         }
 
         [Fact]
