@@ -338,6 +338,8 @@ namespace ElveVo.Controls.Dotnetfx20
                             lb.DoubleClick -= new System.EventHandler(lb_DoubleClick);
                             lb.KeyPress -= new KeyPressEventHandler(lb_KeyPress);
 
+                            // Closing without a selection keeps the value, which may be null or not a style.
+                            if (lb.SelectedItem == null) return value;
                             return lb.SelectedItem.ToString();
                         }
                     }

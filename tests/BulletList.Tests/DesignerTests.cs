@@ -115,6 +115,11 @@ namespace ElveVo.Controls.Dotnetfx20.Tests
                 editorHost.Pick = control => ((ListBox) control).SelectedItem = "Solid arrow";
                 Assert.Equal("Solid arrow", editorHost.Edit(list.BulletStyle));
             }
+
+            // Several controls with different styles give no value; closing without a pick keeps it.
+            EditorHost noPick = new EditorHost(list, "BulletStyle");
+            noPick.Pick = control => { };
+            Assert.Null(noPick.Edit(null));
         }
 
         [Fact]
