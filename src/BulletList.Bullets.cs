@@ -116,7 +116,8 @@ namespace ElveVo.Controls.Dotnetfx20
             protected override void Draw(Graphics g, Pen pen, Rectangle rect, int LineNumber, Point fontPoint)
             {
                 g.SmoothingMode = SmoothingMode.AntiAlias;
-                g.FillEllipse(pen.Brush, rect);
+                using (Brush brush = pen.Brush)
+                    g.FillEllipse(brush, rect);
             }
         }
         #endregion
@@ -143,7 +144,8 @@ namespace ElveVo.Controls.Dotnetfx20
 
             protected override void Draw(Graphics g, Pen pen, Rectangle rect, int LineNumber, Point fontPoint)
             {
-                g.FillRectangle(pen.Brush, rect);
+                using (Brush brush = pen.Brush)
+                    g.FillRectangle(brush, rect);
             }
         }
         #endregion
@@ -183,7 +185,8 @@ namespace ElveVo.Controls.Dotnetfx20
                 PointF pointF3 = new PointF(rect2.Right, rect2.Top + (rect2.Height / 2));
 
                 g.SmoothingMode = SmoothingMode.AntiAlias;
-                g.FillPolygon(pen.Brush, new PointF[] { pointF1, pointF2, pointF3 });
+                using (Brush brush = pen.Brush)
+                    g.FillPolygon(brush, new PointF[] { pointF1, pointF2, pointF3 });
             }
         }
         #endregion
