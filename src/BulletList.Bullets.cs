@@ -47,7 +47,7 @@ namespace ElveVo.Controls.Dotnetfx20
             {
                 // Example: FontHeight 16 at 50 percent gives 8; FontHeight 15 at 40 percent gives
                 // 6.
-                bulletDim = (int) System.Math.Round((float) (bulletList.FontHeight / 100f * bulletList.bulletSize), 0);
+                bulletDim = (int) System.Math.Round(bulletList.FontHeight / 100f * bulletList.bulletSize, 0);
                 // The cap keeps the bullet within the line height and the offset non-negative.
                 if (bulletDim > bulletList.FontHeight)
                     bulletDim = bulletList.FontHeight;
@@ -160,13 +160,13 @@ namespace ElveVo.Controls.Dotnetfx20
             {
                 // A right-pointing triangle: top-left corner, bottom-left corner, and the middle
                 // of the right edge.
-                RectangleF rect2 = rect;
-                PointF pointF1 = new PointF(rect2.X, rect2.Y);
-                PointF pointF2 = new PointF(rect2.Left, rect2.Bottom);
-                PointF pointF3 = new PointF(rect2.Right, rect2.Top + (rect2.Height / 2));
+                RectangleF rectF = rect;
+                PointF topLeft = new PointF(rectF.X, rectF.Y);
+                PointF bottomLeft = new PointF(rectF.Left, rectF.Bottom);
+                PointF rightMiddle = new PointF(rectF.Right, rectF.Top + (rectF.Height / 2));
                 
                 g.SmoothingMode = SmoothingMode.AntiAlias;
-                g.DrawPolygon(pen, new PointF[] { pointF1, pointF2, pointF3 });
+                g.DrawPolygon(pen, new PointF[] { topLeft, bottomLeft, rightMiddle });
             }
         }
         #endregion
@@ -179,14 +179,14 @@ namespace ElveVo.Controls.Dotnetfx20
 
             protected override void Draw(Graphics g, Pen pen, Rectangle rect, int LineNumber, Point fontPoint)
             {
-                RectangleF rect2 = rect;
-                PointF pointF1 = new PointF(rect2.X, rect2.Y);
-                PointF pointF2 = new PointF(rect2.Left, rect2.Bottom);
-                PointF pointF3 = new PointF(rect2.Right, rect2.Top + (rect2.Height / 2));
+                RectangleF rectF = rect;
+                PointF topLeft = new PointF(rectF.X, rectF.Y);
+                PointF bottomLeft = new PointF(rectF.Left, rectF.Bottom);
+                PointF rightMiddle = new PointF(rectF.Right, rectF.Top + (rectF.Height / 2));
 
                 g.SmoothingMode = SmoothingMode.AntiAlias;
                 using (Brush brush = pen.Brush)
-                    g.FillPolygon(brush, new PointF[] { pointF1, pointF2, pointF3 });
+                    g.FillPolygon(brush, new PointF[] { topLeft, bottomLeft, rightMiddle });
             }
         }
         #endregion
