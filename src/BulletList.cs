@@ -105,7 +105,7 @@ namespace ElveVo.Controls.Dotnetfx20
         #endregion
 
         #region Properties
-        [Category("Layout")]
+        [Category(pg_layout)]
         [DefaultValue(defaultSizeMode)]
         public SizeMode Mode
         {
@@ -128,7 +128,7 @@ namespace ElveVo.Controls.Dotnetfx20
 
         [DefaultValue(defaultManualLineSpacing)]
         [Description("Sets the line spacing whem Mode=SizeMode.Normal or Mode=SizeMode.AutoSize.")]
-        [Category("Behavior")]
+        [Category(pg_behavior)]
         [RefreshProperties(RefreshProperties.All)]
         public int LineSpacing
         {
@@ -146,7 +146,7 @@ namespace ElveVo.Controls.Dotnetfx20
             }
         }
 
-        [Category("Appearance")]
+        [Category(pg_appearance)]
         [DefaultValue(defaultTextPadding)]
         [Description("The additional space between the bullet and the list entry text.")]
         public int TextPadding
@@ -166,7 +166,7 @@ namespace ElveVo.Controls.Dotnetfx20
 
         [MergableProperty(true)]
         [DefaultValue(defaultBulletStyle)]
-        [Category("Appearance")]
+        [Category(pg_appearance)]
         [Editor(typeof(BulletStyleEditor), typeof(UITypeEditor))]
         [Description("The current bullet style.")]
         public string BulletStyle
@@ -191,7 +191,7 @@ namespace ElveVo.Controls.Dotnetfx20
 
         [Description("The Bullet size as a percentage of the current Font height.")]
         [DefaultValue(defaultBulletSize)]
-        [Category("Appearance")]
+        [Category(pg_appearance)]
         [Editor(typeof(BulletSizeEditor), typeof(UITypeEditor))]
         public int BulletSize
         {
@@ -211,7 +211,7 @@ namespace ElveVo.Controls.Dotnetfx20
         }
 
         [TypeConverter(typeof(ListEntriesConverter))]
-        [Category("list")]
+        [Category(pg_list)]
         [DefaultValue((string)null)]
         [Description("The collection of strings to display in the list.")]
         public string[] ListEntries
