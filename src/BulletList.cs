@@ -241,15 +241,15 @@ namespace ElveVo.Controls.Dotnetfx20
             if (items == null || items.Length == 0)
                 return;
 
-            int prevBulletWidth = 0;
+            int bulletWidth = 0;
             int linePos = 0;
 
             for (int i = 0; i < items.Length; i++)
             {
                 // Because the bullet starts at x 0, its right edge equals its width, e.g. 8 for an
                 // 8-pixel bullet.
-                prevBulletWidth = bullet.DrawBullet(e.Graphics, new Point(0, linePos), i + 1);
-                TextRenderer.DrawText(e.Graphics, items[i], this.Font, new Point(prevBulletWidth + textPadding, linePos), this.ForeColor);
+                bulletWidth = bullet.DrawBullet(e.Graphics, new Point(0, linePos), i + 1);
+                TextRenderer.DrawText(e.Graphics, items[i], this.Font, new Point(bulletWidth + textPadding, linePos), this.ForeColor);
                 linePos = CalcNextLinePos(i, linePos);
             }
         }
@@ -310,8 +310,7 @@ namespace ElveVo.Controls.Dotnetfx20
 
             // Spreads the leftover height over the gaps, e.g. height 100 with 4 lines of
             // FontHeight 13: (100 - 52) / 3 = 16.
-            int d = (int) Math.Round((float) (ClientSize.Height - totalLineHeight) / (float)(items.Length - 1), 0);
-            autoLineSpacing = d;
+            autoLineSpacing = (int) Math.Round((float) (ClientSize.Height - totalLineHeight) / (items.Length - 1), 0);
         }
 
         private int CalcNextLinePos(int currLine, int currLinePos)
