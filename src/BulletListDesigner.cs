@@ -320,7 +320,7 @@ namespace ElveVo.Controls.Dotnetfx20
                             lb.Items.Add(item.ToString());
 
                         // Preselects the current style so the list opens on it.
-                        if (value is string && lb.Items.Contains((string)value))
+                        if (value is string && lb.Items.Contains(value))
                             lb.SelectedItem = value;
 
                         feSrv = (IWindowsFormsEditorService)provider.GetService(typeof(IWindowsFormsEditorService));
@@ -396,7 +396,7 @@ namespace ElveVo.Controls.Dotnetfx20
                     tbar.Maximum = 100;
                     tbar.AutoSize = false;
                     tbar.Width = 200;
-                    tbar.Height = defaultBulletSize;
+                    tbar.Height = 50;
                     tbar.BackColor = SystemColors.Window;
                     tbar.TickFrequency = 5;
                     tbar.Scroll += new System.EventHandler(tbar_Scroll);
